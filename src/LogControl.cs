@@ -169,9 +169,9 @@ public class LogControl : MonoBehaviour {
         return p; 
     }
     /// <summary>
-    /// Breaks the newest arrow and the one it collided with; previdx indexes hitAngles, so it only
-    /// matches arrows while the two lists stay the same length, and it must have been set by a
-    /// failed AttachArrow first.
+    /// Breaks the newest arrow and the one it collided with; previdx indexes hitAngles, which every
+    /// AttachArrow keeps the same length as arrows, and it must have been set by a failed
+    /// AttachArrow first.
     /// </summary>
     public void DropLastArrow()
     {
@@ -256,6 +256,7 @@ public class LogControl : MonoBehaviour {
             if (Mathf.Abs(localHitAngleConvert - newAngle) < MIN_DIST)
             {
                 previdx = i;
+                hitAngles.Add(newAngle);
                 arrows.Add(ac);
                 return false;
             }

@@ -168,15 +168,13 @@ public class RibbonPopup : MonoBehaviour {
 
         if (adcase)
         {
+            RaycastHit hit;
             do
             {
                 yield return null;
-            } while (!Input.GetMouseButtonDown(0));
+            } while (!Input.GetMouseButtonDown(0) || !Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, 100f));
 
             Ray ray = cam.ScreenPointToRay(Input.mousePosition);
-            RaycastHit hit;
-            // A click that misses every collider within 100 units leaves the popup at mid with no
-            // way to continue.
             if (Physics.Raycast(ray, out hit, 100f))
             {                
                 GameObject go = hit.collider.gameObject;

@@ -80,6 +80,19 @@ public class JobTests : IClassFixture<GameScene> {
     }
 
     [Fact]
+    public void DropLastArrowBreaksTheArrowStruckAfterAnEarlierFailure()
+    {
+        log.AttachArrow(scene.Aim(30f));
+        log.AttachArrow(scene.Aim(35f));
+        log.DropLastArrow();
+        ArrowControl a2 = scene.Aim(90f);
+        Assert.True(log.AttachArrow(a2));
+        Assert.False(log.AttachArrow(scene.Aim(95f)));
+        log.DropLastArrow();
+        Assert.False(a2.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void ShotNearAnAppleBurstsIt()
     {
         int apple = log.applesFlag.IndexOf(true);
@@ -167,6 +180,12 @@ public class JobTests : IClassFixture<GameScene> {
         BannerManager.Instance.watchToEnd = false;
         Assert.False(scene.Popup("Game Over!", scene.popup.rewardObj));
         Assert.False(scene.Popup("Game Over!", scene.popup.gameObject));
+    }
+
+    [Fact]
+    public void GameOverWaitsForAClickThatHitsACollider()
+    {
+        Assert.True(scene.Popup("Game Over!", null, scene.popup.rewardObj));
     }
 
     [Fact]
