@@ -169,15 +169,16 @@ public class LogControl : MonoBehaviour {
         return p; 
     }
     /// <summary>
-    /// Breaks the newest arrow and the one it collided with; previdx indexes hitAngles, which every
-    /// AttachArrow keeps the same length as arrows, and it must have been set by a failed
-    /// AttachArrow first.
+    /// Breaks the newest arrow and the earlier arrow it collided with, if any; previdx indexes
+    /// hitAngles, which every AttachArrow keeps the same length as arrows, and it must have been set
+    /// by a failed AttachArrow first.
     /// </summary>
     public void DropLastArrow()
     {
         int count = arrows.Count;        
         AbandonArrow( arrows[count-1]);
-        AbandonArrow(arrows[previdx]);
+        if (previdx != count - 1)
+            AbandonArrow(arrows[previdx]);
     }
     void AbandonArrow(ArrowControl ac)
     {
@@ -209,7 +210,7 @@ public class LogControl : MonoBehaviour {
                 float _ag = _angle[i];
                 // Apples use a 15 degree window, wider than the 10 degree MIN_DIST used for
                 // obstacles and arrows, so a shot near an apple bursts it more easily.
-                bool destroyable = applesFlag[i] && Mathf.Abs(newAngle - _ag) < 15f;
+                bool destroyable = applesFlag[i] && Mathf.Abs(Mathf.DeltaAngle(newAngle, _ag)) < 15f;
                 if (destroyable)
                 {
                     // Throws if no handler is subscribed to onHitApple.
@@ -236,7 +237,7 @@ public class LogControl : MonoBehaviour {
                 float _ag = _angle[i];
                 // Hitting an obstacle records the angle and adds the arrow, keeping hitAngles and
                 // arrows aligned for DropLastArrow.
-                bool stucked = obstaclesFlag[i] && Mathf.Abs(newAngle - _ag) < MIN_DIST;
+                bool stucked = obstaclesFlag[i] && Mathf.Abs(Mathf.DeltaAngle(newAngle, _ag)) < MIN_DIST;
                 if (stucked)
                 {
                     hitAngles.Add(newAngle);
@@ -253,7 +254,7 @@ public class LogControl : MonoBehaviour {
         {
             float localHitAngle = hitAngles[i];
             float localHitAngleConvert = ConvertAngle360(localHitAngle);
-            if (Mathf.Abs(localHitAngleConvert - newAngle) < MIN_DIST)
+            if (Mathf.Abs(Mathf.DeltaAngle(localHitAngleConvert, newAngle)) < MIN_DIST)
             {
                 previdx = i;
                 hitAngles.Add(newAngle);

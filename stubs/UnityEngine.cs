@@ -192,6 +192,10 @@ namespace UnityEngine
         public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Abs(float f) { return Math.Abs(f); }
         /// <summary>
+        /// The shortest turn from current to target, in -180..180 degrees.
+        /// </summary>
+        public static float DeltaAngle(float current, float target) { return ((target - current) % 360f + 540f) % 360f - 180f; }
+        /// <summary>
         /// t is clamped to 0..1.
         /// </summary>
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Math.Clamp(t, 0f, 1f); }

@@ -80,6 +80,18 @@ public class JobTests : IClassFixture<GameScene> {
     }
 
     [Fact]
+    public void ShotFailsAcrossZeroDegrees()
+    {
+        while (log.obstaclesFlag[3]) log.Reset(90f, 1);
+        log.Run();
+        Assert.True(log.AttachArrow(scene.Aim(358f)));
+        Assert.False(log.AttachArrow(scene.Aim(2f)));
+        while (!log.obstaclesFlag[3]) log.Reset(90f, 1);
+        log.Run();
+        Assert.False(log.AttachArrow(scene.Aim(355f)));
+    }
+
+    [Fact]
     public void DropLastArrowBreaksTheArrowStruckAfterAnEarlierFailure()
     {
         log.AttachArrow(scene.Aim(30f));
