@@ -28,7 +28,7 @@ public class LogControl : MonoBehaviour {
     /// Slot angles in the log's local rotation, indexed the same as apples, obstacles and both flag
     /// lists, so all of those must have at least six entries.
     /// </summary>
-    private float[] _angle = { 180f, 120f, 60f, 0f, 300f, 240f };
+    private float[] slotAngles = { 180f, 120f, 60f, 0f, 300f, 240f };
     private int appleCountExternal;
     private int arrowCountExternal;
     void Start () {
@@ -207,10 +207,10 @@ public class LogControl : MonoBehaviour {
         {
             for (int i = 0; i < 6; i++)
             {
-                float _ag = _angle[i];
+                float slotAngle = slotAngles[i];
                 // Apples use a 15 degree window, wider than the 10 degree MIN_DIST used for
                 // obstacles and arrows, so a shot near an apple bursts it more easily.
-                bool destroyable = applesFlag[i] && Mathf.Abs(Mathf.DeltaAngle(newAngle, _ag)) < 15f;
+                bool destroyable = applesFlag[i] && Mathf.Abs(Mathf.DeltaAngle(newAngle, slotAngle)) < 15f;
                 if (destroyable)
                 {
                     // Throws if no handler is subscribed to onHitApple.
@@ -234,10 +234,10 @@ public class LogControl : MonoBehaviour {
         {
             for (int i = 0; i < 6; i++)
             {
-                float _ag = _angle[i];
+                float slotAngle = slotAngles[i];
                 // Hitting an obstacle records the angle and adds the arrow, keeping hitAngles and
                 // arrows aligned for DropLastArrow.
-                bool stucked = obstaclesFlag[i] && Mathf.Abs(Mathf.DeltaAngle(newAngle, _ag)) < MIN_DIST;
+                bool stucked = obstaclesFlag[i] && Mathf.Abs(Mathf.DeltaAngle(newAngle, slotAngle)) < MIN_DIST;
                 if (stucked)
                 {
                     hitAngles.Add(newAngle);
