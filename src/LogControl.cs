@@ -200,7 +200,6 @@ public class LogControl : MonoBehaviour {
         ac.transform.parent = transform;
         float angle = transform.localEulerAngles.z;
         float newAngle = ConvertAngle360(angle);
-        int index = -1;
         
         // if appleCount>0 ==> arrow can break apple
         if (appleCountExternal > 0)
@@ -217,7 +216,7 @@ public class LogControl : MonoBehaviour {
                     onHitApple(apples[i]);
                     BoardControl.PlayAtFile("crunch");
                     GameObject particle = GameObject.Instantiate(resAppleParticleObj) as GameObject;
-                    particle.transform.parent = transform.parent.transform;
+                    particle.transform.parent = transform.parent;
 
                     Vector3 localpos = ac.transform.position;
                     localpos.z = -5f;
@@ -229,7 +228,6 @@ public class LogControl : MonoBehaviour {
                 }
             }
         }
-        index = -1;
         if (arrowCountExternal > 0)
         {
             for (int i = 0; i < 6; i++)
@@ -252,9 +250,7 @@ public class LogControl : MonoBehaviour {
         // struck.
         for(int i = 0; i< hitAngles.Count; i++)
         {
-            float localHitAngle = hitAngles[i];
-            float localHitAngleConvert = ConvertAngle360(localHitAngle);
-            if (Mathf.Abs(Mathf.DeltaAngle(localHitAngleConvert, newAngle)) < MIN_DIST)
+            if (Mathf.Abs(Mathf.DeltaAngle(ConvertAngle360(hitAngles[i]), newAngle)) < MIN_DIST)
             {
                 previdx = i;
                 hitAngles.Add(newAngle);
