@@ -198,8 +198,8 @@ public class LogControl : MonoBehaviour {
     public bool AttachArrow(ArrowControl ac)
     {
         ac.transform.parent = transform;
-        float angle = transform.localEulerAngles.z;
-        float newAngle = ConvertAngle360(angle);
+        float rotation = transform.localEulerAngles.z;
+        float newAngle = ConvertAngle360(rotation);
         
         // if appleCount>0 ==> arrow can break apple
         if (appleCountExternal > 0)
@@ -218,9 +218,9 @@ public class LogControl : MonoBehaviour {
                     GameObject particle = GameObject.Instantiate(resAppleParticleObj) as GameObject;
                     particle.transform.parent = transform.parent;
 
-                    Vector3 localpos = ac.transform.position;
-                    localpos.z = -5f;
-                    particle.transform.position = localpos;
+                    Vector3 worldPos = ac.transform.position;
+                    worldPos.z = -5f;
+                    particle.transform.position = worldPos;
                     particle.GetComponent<ParticleControl>().Init();
 
                     apples[i].GetComponent<SpriteRenderer>().enabled = false;
@@ -260,7 +260,7 @@ public class LogControl : MonoBehaviour {
         }
         arrows.Add(ac);
         // Stores the raw rotation; the comparison above converts it again before use.
-        hitAngles.Add(angle);
+        hitAngles.Add(rotation);
         return true;
     }
     /// <summary>
