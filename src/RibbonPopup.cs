@@ -254,10 +254,10 @@ public class RibbonPopup : MonoBehaviour {
                         // Disables the leaderboard button while sign-in and the leaderboard run,
                         // so repeated taps don't start new requests.
                         buttons[1].GetComponent<BoxCollider>().enabled = false;
-                        InitSocial((bool result2) =>
+                        InitSocial((bool signedIn) =>
                         {
 
-                            if (result2)
+                            if (signedIn)
                             {
                                 buttons[1].GetComponent<BoxCollider>().enabled = false;
                                 // open leaderboard here to show userlist ranking
