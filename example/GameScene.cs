@@ -83,7 +83,7 @@ public class GameScene {
         return go;
     }
     /// <summary>
-    /// The angle of a slot, as LogControl's _angle holds it.
+    /// The angle of a slot, as LogControl's slotAngles holds it.
     /// </summary>
     public static float SlotAngle(int slot)
     {
